@@ -48,9 +48,9 @@ namespace ErinnerungenTaskAgent
 					appFiles.Add("banner2.png");
 				if (isoStore.DirectoryExists("images"))
 				{
-					string[] fotos = isoStore.GetFileNames("images\\*");
+					string[] fotos = isoStore.GetFileNames("images/*");
 					foreach (string s in fotos)
-						appFiles.Add("images\\" + s);
+						appFiles.Add("images/" + s);
 				}
 			}
 
@@ -96,14 +96,14 @@ namespace ErinnerungenTaskAgent
 						{
 							isf.DeleteFile(s);
 						}
-						// This list is taken after the partial files are gone, but it still
-						// includes same-day VOR_START files deleted just below, so the count of
-						// five can include files that no longer exist.
+						// Same-day automatic backups are replaced by the new one. The list is
+						// taken again once they are deleted, so the count of five holds only
+						// files that still exist.
 						string[] zipFiles = isf.GetFileNames("*.zip");
 						foreach (string s in zipFiles)
 						{
 							Sicherung sic = Sicherung.ParseSicherungFilename(s);
-							if (sic.SicherungTyp == SicherungTyp.VOR_START)
+							if (sic.SicherungTyp == SicherungTyp.AutomatischeSicherung)
 							{
 								if (sic.TimeStamp.Date == DateTime.Now.Date)
 								{
@@ -111,6 +111,7 @@ namespace ErinnerungenTaskAgent
 								}
 							}
 						}
+						zipFiles = isf.GetFileNames("*.zip");
 						//ordner mit mindestens 5 sicherungen
 						if (zipFiles.Length >= 5)
 						{
@@ -119,15 +120,15 @@ namespace ErinnerungenTaskAgent
 							foreach (string s in zipFiles)
 							{
 								Sicherung a = Sicherung.ParseSicherungFilename(s);
-								if (a.SicherungTyp == SicherungTyp.VOR_START)
+								if (a.SicherungTyp == SicherungTyp.AutomatischeSicherung)
 								{
 									lizip.Add(a);
 								}
 							}
 							
 							string oldestFile=string.Empty;
-							// Newest first, so the loop leaves oldestFile at the last VOR_START
-							// backup from position five onward; with fewer than five VOR_START
+							// Newest first, so the loop leaves oldestFile at the last automatic
+							// backup from position five onward; with fewer than five automatic
 							// backups nothing is pruned.
 							lizip = lizip.OrderByDescending(k=>k.TimeStamp).ToList();
 							int count = 1;

@@ -397,12 +397,12 @@ namespace Data.BusinessObjects
         }
 
         /// <summary>
-        /// Searches the backing field directly, so it does not trigger the lazy load; call
-        /// TanMediumListe first to have the stored media present.
+        /// Returns the first medium whose Name matches, or null. Reading TanMediumListe may hit
+        /// the database.
         /// </summary>
         public TanMedium GetTanMedium(string name)
         {
-            foreach (var medium in _tanMediumListe)
+            foreach (var medium in TanMediumListe)
             {
                 if (medium.Name == name)
                     return medium;

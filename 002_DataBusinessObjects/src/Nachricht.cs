@@ -105,7 +105,7 @@ namespace Data.BusinessObjects
                     // The search stops at the first matching entry, so with duplicate codes in the
                     // list the earlier entry wins. An unmatched code returns an empty string, not
                     // null.
-                    foreach (BlzBank item in Database.BlzListe)
+                    foreach (BlzBank item in SqlDatabase.BlzListe)
                     {
                         if (Blz == item.BLZ)
                         {

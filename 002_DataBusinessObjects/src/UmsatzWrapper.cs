@@ -72,8 +72,8 @@ namespace Data.BusinessObjects
                 var ci = new CultureInfo("de-DE");
                 var binWrt = new BinaryWriter(ms);
 
-                // No version header is written here, while UmsaetzeLaden reads one Int32 first
-                // whenever ReadVersion is true.
+                // Version header, read first by UmsaetzeLaden: 2, whose records carry NeuerUmsatz.
+                binWrt.Write(2);
                 for (int i = 0; i < umsatzListe.Count; i++)
                 {
                     Umsatz umsatz = umsatzListe[i];

@@ -1038,10 +1038,10 @@ namespace Data
             }
             if (BlzListe.Count == 0)
             {
-                string fileName = "Resources\\brinofen-sbanking.csv";
+                string fileName = "Resources/brinofen-sbanking.csv";
                 if(finanzstatus)
                 {
-                    fileName = "Resources\\s-finanzstatus.csv";
+                    fileName = "Resources/s-finanzstatus.csv";
                 }
                 
 
@@ -1166,20 +1166,20 @@ namespace Data
         }
 
         /// <summary>
-        /// Returns only messages whose type equals typ. Alle matches messages stored with type
-        /// Alle, not every message. Any other type gives an empty list.
+        /// Returns only messages whose type equals typ: Nachricht gives the received messages and
+        /// Gesendet the sent ones. Any other type gives an empty list.
         /// </summary>
         public static List<BusinessObjects.Nachricht> GetSpecifiedNachrichten(NachrichtTyp typ)
         {
             if (!Disposed)
             {
-                if (typ == NachrichtTyp.Alle)
+                if (typ == NachrichtTyp.Nachricht)
                 {
                     List<BusinessObjects.Nachricht> Tmp1 = Instance.Nachrichten.ToList();
                     List<BusinessObjects.Nachricht> Tmp2 = new List<BusinessObjects.Nachricht>();
                     foreach (BusinessObjects.Nachricht t1 in Tmp1)
                     {
-                        if (t1.NachrichtTyp == NachrichtTyp.Alle)
+                        if (t1.NachrichtTyp == NachrichtTyp.Nachricht)
                         {
                             Tmp2.Add(t1);
                         }
