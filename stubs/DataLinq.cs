@@ -213,11 +213,8 @@ namespace System.Data.Linq
             _password = builder.ContainsKey("password") ? (string)builder["password"] : null;
             _path = source.StartsWith("isostore:") ? IsolatedStorePath(source.Substring(9).TrimStart('/')) : source;
 
-            foreach (FieldInfo f in GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
-            {
-                if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(Table<>))
-                    f.SetValue(this, Activator.CreateInstance(f.FieldType, BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { this }, null));
-            }
+            foreach (FieldInfo f in TableFields)
+                f.SetValue(this, Activator.CreateInstance(f.FieldType, BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { this }, null));
         }
 
         private static string IsolatedStorePath(string name)
@@ -258,13 +255,12 @@ namespace System.Data.Linq
             }
         }
 
-        private IEnumerable<MetaTable> Tables
+        private IEnumerable<FieldInfo> TableFields
         {
             get
             {
                 return GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)
-                    .Where(f => f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(Table<>))
-                    .Select(f => MetaTable.Of(f.FieldType.GetGenericArguments()[0]));
+                    .Where(f => f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(Table<>));
             }
         }
 
@@ -279,8 +275,8 @@ namespace System.Data.Linq
                 throw new InvalidOperationException("Database already exists: " + _path);
             using (SqliteTransaction transaction = Connection.BeginTransaction())
             {
-                foreach (MetaTable table in Tables)
-                    Execute(transaction, table.CreateSql);
+                foreach (FieldInfo f in TableFields)
+                    Execute(transaction, MetaTable.Of(f.FieldType.GetGenericArguments()[0]).CreateSql);
                 transaction.Commit();
             }
         }
