@@ -62,11 +62,10 @@ namespace System.Windows.Media.Imaging
         public int PixelWidth { get { return 0; } }
         public int PixelHeight { get { return 0; } }
 
-        /// <summary>Keeps the whole stream's bytes, from its start.</summary>
+        /// <summary>Keeps the stream's bytes from its current position to its end.</summary>
         public void SetSource(Stream streamSource)
         {
             MemoryStream copy = new MemoryStream();
-            streamSource.Position = 0;
             streamSource.CopyTo(copy);
             Bytes = copy.ToArray();
         }

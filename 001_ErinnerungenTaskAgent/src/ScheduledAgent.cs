@@ -74,7 +74,11 @@ namespace ErinnerungenTaskAgent
 					// Opening the database read-only checks that it is not locked by the
 					// foreground app; if the open fails, the backup is skipped but reminders are
 					// still processed.
-					FileStream fileStream = new System.IO.IsolatedStorage.IsolatedStorageFileStream("database.sdf", System.IO.FileMode.Open, System.IO.FileAccess.Read,System.IO.FileShare.Read,IsolatedStorageFile.GetUserStoreForApplication());
+					// The stream and its store are released at once.
+					using (IsolatedStorageFile dbStore = IsolatedStorageFile.GetUserStoreForApplication())
+					using (FileStream fileStream = new System.IO.IsolatedStorage.IsolatedStorageFileStream("database.sdf", System.IO.FileMode.Open, System.IO.FileAccess.Read,System.IO.FileShare.Read,dbStore))
+					{
+					}
 
 				}
 				catch (IsolatedStorageException ex)

@@ -523,12 +523,12 @@ namespace Data.BusinessObjects
 
         /// <summary>
         /// Loads every user into memory and filters there, touching each user's Bank; a user
-        /// without a bank makes e.Bank null and throws. Returns null when none matches.
+        /// without a bank is skipped. Returns null when none matches.
         /// </summary>
         public static Benutzer Find(String benutzerkennung, String blz)
         {
             var allUsers = SqlDatabase.Instance.Benutzer.ToList();
-            var user = allUsers.Where(e => e.BenutzerKennung == benutzerkennung && e.Bank.Blz == blz).FirstOrDefault();
+            var user = allUsers.Where(e => e.BenutzerKennung == benutzerkennung && e.Bank != null && e.Bank.Blz == blz).FirstOrDefault();
             return user;
         }
 
@@ -562,8 +562,8 @@ namespace Data.BusinessObjects
         }
 
         /// <summary>
-        /// Equality is by ID alone, so two unsaved users with ID 0 compare equal. GetHashCode is
-        /// not overridden to match.
+        /// Equality is by ID alone, so two unsaved users with ID 0 compare equal. GetHashCode
+        /// matches it.
         /// </summary>
         public override bool Equals(object obj)
         {
@@ -574,6 +574,11 @@ namespace Data.BusinessObjects
                     return true;
             }
             return false;
+        }
+
+        public override int GetHashCode()
+        {
+            return ID;
         }
     }
 }

@@ -203,6 +203,7 @@ namespace Data.BusinessObjects
                 byte[] bytes = (byte[])(Array)_logo; // (Wegen der signed bytes)
                 var temp = new MemoryStream(bytes, 0, bytes.Length); //create a new memory stream
                 temp.Write(bytes, 0, bytes.Length); //create the stream
+                temp.Position = 0; // SetSource reads from the current position
                 System.Windows.Media.Imaging.BitmapImage bmp = new System.Windows.Media.Imaging.BitmapImage();
                 bmp.SetSource(temp);
                 return bmp;

@@ -147,10 +147,9 @@ namespace Data.BusinessObjects
             {
                 return _kurswaehrung;
             }
-            // The change notice names "Kurs", not KursWaehrung.
             set
             {
-                RaisePropertyChanging("Kurs");
+                RaisePropertyChanging("KursWaehrung");
                 _kurswaehrung = value;
             }
         }

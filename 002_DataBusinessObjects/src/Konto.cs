@@ -1019,8 +1019,8 @@ namespace Data.BusinessObjects
 
 /// <summary>
 /// Uses its own short-lived context rather than the shared instance. Every entry is linked to this
-/// account, but only entries with ID 0 are inserted. Insert and submit errors are caught and
-/// ignored, so the caller gets no signal when saving fails. A null or empty list does nothing.
+/// account, but only entries with ID 0 are inserted. Insert errors are caught and ignored; a failed
+/// submit is thrown on to the caller. A null or empty list does nothing.
 /// </summary>
 public void UmsaetzeSpeichern(IList<KreditkarteUmsatz> umsatzListe)
         {
@@ -1048,6 +1048,7 @@ public void UmsaetzeSpeichern(IList<KreditkarteUmsatz> umsatzListe)
                 }
                 catch (Exception)
                 {
+                    throw;
                 }
             }
         }

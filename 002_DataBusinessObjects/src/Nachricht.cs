@@ -173,9 +173,8 @@ namespace Data.BusinessObjects
                     // '\n' is left untouched.
                     displayString = Regex.Replace(displayString, @"\r\n", " ");
                     // The preview is cut to 50 characters. For example, a 60-character text keeps
-                    // characters 0 to 49, while a text of exactly 50 characters passes the check
-                    // and is returned whole.
-                    return displayString.Length > 49 ? displayString.Remove(50) : displayString;
+                    // characters 0 to 49, while a text of exactly 50 characters is returned whole.
+                    return displayString.Length > 50 ? displayString.Remove(50) : displayString;
                 }
                 else
                     return string.Empty;

@@ -64,8 +64,8 @@ namespace Data.BusinessObjects
         public static Sicherung ParseSicherungFilename(String filename)
         {
             // Expects fields split by '_': index 2 is "auto" or "man", index 4 the date as
-            // yyyy-MM-dd, index 5 the time as HH-mm-ss plus the extension. Fewer fields throw
-            // IndexOutOfRangeException.
+            // yyyy-MM-dd, index 5 the time as HH-mm-ss or HH-mm, with the extension when it is the
+            // last field. Fewer fields throw IndexOutOfRangeException.
             var filenamEntries = filename.Split('_');
             Sicherung s = new Sicherung();
             s.SpeicherOrt = Speicherort.Lokal;
@@ -78,19 +78,17 @@ namespace Data.BusinessObjects
                 s.SicherungTyp = SicherungTyp.ManuelleSicherung;
 
             var date = filenamEntries[4].Split('-');
-            var time = filenamEntries[5].Split('-');
-
-            //remove the trailing .cmb
-            time[2] = time[2].Remove(time[2].Length-4);
+            //without the trailing .zip or .cmb
+            var time = System.IO.Path.GetFileNameWithoutExtension(filenamEntries[5]).Split('-');
 
             // Example "2011-12-15" and "16-23" give date [2011,12,15] and time [16,23]; time[2]
-            // exists only if the time field has three parts.
+            // exists only if the time field has three parts; otherwise the seconds are 0.
             s.TimeStamp = new DateTime(Convert.ToInt32(date[0]),
                                        Convert.ToInt32(date[1]),
                                        Convert.ToInt32(date[2]),
                                        Convert.ToInt32(time[0]),
                                        Convert.ToInt32(time[1]),
-                                       Convert.ToInt32(time[2]));
+                                       time.Length > 2 ? Convert.ToInt32(time[2]) : 0);
             return s;
         }
 

@@ -84,6 +84,11 @@ namespace Data.BusinessObjects
             return false;
         }
 
+        public override int GetHashCode()
+        {
+            return Name == null ? 0 : Name.GetHashCode();
+        }
+
         /// <summary>
         /// Returns Name so list controls show it directly. It can be null if Name was never set.
         /// </summary>

@@ -754,29 +754,29 @@ namespace Data.BusinessObjects
                 // Properties speichern
                 br.Write(this.Abgerechnet);
                 br.Write(this.AequivBetrag);
-                // BinaryWriter.Write(string) throws on null, so any unset string field makes this
-                // method return false and leaves a partly written record in the stream.
-                br.Write(this.BankReferenz);
+                // BinaryWriter.Write(string) throws on null, so an unset string field is written
+                // as an empty string and the record stays whole.
+                br.Write(this.BankReferenz ?? string.Empty);
                 br.Write(this.Betrag);
-                br.Write(this.Blz);
+                br.Write(this.Blz ?? string.Empty);
                 // Dates are written as culture-formatted text, so the reader must pass the same
                 // culture or DateTime.Parse may fail or swap day and month.
                 br.Write(this.BuchungsDatum.ToString(culture));
-                br.Write(this.BuchungsSchluessel);
-                br.Write(this.BuchungsText);
+                br.Write(this.BuchungsSchluessel ?? string.Empty);
+                br.Write(this.BuchungsText ?? string.Empty);
                 br.Write(this.ID);
-                br.Write(this.Kontonummer);
-                br.Write(this.KundenReferenz);
-                br.Write(this.Name);
+                br.Write(this.Kontonummer ?? string.Empty);
+                br.Write(this.KundenReferenz ?? string.Empty);
+                br.Write(this.Name ?? string.Empty);
                 br.Write(this.OriginalBetrag);
-                br.Write(this.Primanota);
+                br.Write(this.Primanota ?? string.Empty);
                 br.Write(this.SollKennung);
                 br.Write(this.Storno);
                 br.Write((int)this.TurnoverType);
-                br.Write(this.Verwendungszweck);
+                br.Write(this.Verwendungszweck ?? string.Empty);
                 br.Write(this.Vorgemerkt);
-                br.Write(this.WaehrungBetrag);
-                br.Write(this.WaehrungOriginalbetrag);
+                br.Write(this.WaehrungBetrag ?? string.Empty);
+                br.Write(this.WaehrungOriginalbetrag ?? string.Empty);
                 br.Write(this.WertstellungsDatum.ToString(culture));
                 // NeuerUmsatz is always written, but it is read back only for version 2 and later,
                 // so older streams end one field earlier.

@@ -38,14 +38,14 @@ namespace Data.BusinessObjects
         private int _turnus;
 
         /// <summary>
-        /// The database generates this key and writes it back on insert. The setter raises only
-        /// PropertyChanging, so bindings on ID get no refresh after the insert.
+        /// The database generates this key and writes it back on insert, and the setter tells
+        /// bindings on ID of the new value.
         /// </summary>
         [Column(IsPrimaryKey = true, IsDbGenerated = true, AutoSync = AutoSync.OnInsert, DbType = "INT NOT NULL Identity", CanBeNull = false)]
         public int ID
         {
             get { return this._id; }
-            set { this.RaisePropertyChanging(GetMemberName(() => ID)); this._id = value; }
+            set { this.RaisePropertyChanging(GetMemberName(() => ID)); this._id = value; this.RaisePropertyChanged(GetMemberName(() => ID)); }
         }
 
         [Column] // Namen in unseren DBs behalten-> Normalerweise muesste man Column (name = "Empfaenger..... eingeben).

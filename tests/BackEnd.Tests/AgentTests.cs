@@ -5,6 +5,7 @@ using System.IO.Compression;
 using System.Linq;
 using System.Text;
 using System.Threading;
+using Data.BusinessObjects;
 using ErinnerungenTaskAgent;
 using Microsoft.Phone.Scheduler;
 using Xunit;
@@ -120,6 +121,11 @@ namespace BackEnd.Tests
             Assert.DoesNotContain(sameDay, zips);
             Assert.Contains(manual, zips);
             Assert.Single(zips, z => System.Text.RegularExpressions.Regex.IsMatch(z, AutoZip));
+
+            // A name with an hour-minute time, as in the parser's own example.
+            Sicherung example = Sicherung.ParseSicherungFilename("CashMaster_Sicherung_man_V0.1_2011-12-15_16-23_Lokale_Sicherung.cmb");
+            Assert.Equal(SicherungTyp.ManuelleSicherung, example.SicherungTyp);
+            Assert.Equal(new DateTime(2011, 12, 15, 16, 23, 0), example.TimeStamp);
         }
 
         [Theory]

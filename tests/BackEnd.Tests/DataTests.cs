@@ -390,6 +390,8 @@ namespace BackEnd.Tests
             Assert.Null(Konto.Find(k1.ID));
             Assert.Equal(new[] { k2.ID }, SqlDatabase.GetAllAccounts().Select(k => k.ID));
             Assert.Single(SqlDatabase.Instance.Benutzer);
+            Reopen();
+            Assert.Equal(new[] { k2.ID }, SqlDatabase.Instance.Benutzer.Single().KontoUpdDictionary.Keys);
 
             SqlDatabase.DeleteAccountFromDatabase(k2);
             Assert.Empty(SqlDatabase.Instance.Konten);
@@ -500,11 +502,14 @@ namespace BackEnd.Tests
         public void UmsatzWrapper_LoadsBackWhatItSaved()
         {
             UmsatzWrapper wrapper = new UmsatzWrapper();
-            wrapper.UmsaetzeSpeichern(new List<Umsatz> { SerializableUmsatz("Erster", false), SerializableUmsatz("Zweiter", true) });
+            Umsatz ohneReferenz = SerializableUmsatz("Erster", false);
+            ohneReferenz.BankReferenz = null;
+            wrapper.UmsaetzeSpeichern(new List<Umsatz> { ohneReferenz, SerializableUmsatz("Zweiter", true) });
 
             List<Umsatz> read = wrapper.UmsaetzeLaden();
 
             Assert.Equal(new[] { "Erster", "Zweiter" }, read.Select(u => u.Verwendungszweck));
+            Assert.Equal(new[] { "", "B" }, read.Select(u => u.BankReferenz));
             Assert.Equal(new[] { false, true }, read.Select(u => u.NeuerUmsatz));
             Assert.Equal(new DateTime(2024, 1, 3), read[1].WertstellungsDatum);
             Assert.Equal(-45.99, read[1].Betrag);

@@ -389,8 +389,8 @@ namespace Data
             BitmapImage _bitmapImage = new BitmapImage();
 
             using (IsolatedStorageFile isolatedStorage = IsolatedStorageFile.GetUserStoreForApplication())
+            using (IsolatedStorageFileStream fileStream = new IsolatedStorageFileStream(filename, FileMode.Open, FileAccess.Read, isolatedStorage))
             {
-                IsolatedStorageFileStream fileStream = new IsolatedStorageFileStream(filename, FileMode.Open, FileAccess.Read, isolatedStorage);
 
                 Settings settings = SqlDatabase.Instance.Settings.FirstOrDefault();
                 if (settings != null)
@@ -952,16 +952,6 @@ namespace Data
                     using (SqlDatabase dbCon = SqlDatabase.CreateContext())
                     {
                         _userCache = dbCon.Umsaetze.ToList();
-
-                        // Delete all Umsaetze
-                        _userCache.ForEach(u => {
-                            dbCon.Umsaetze.DeleteOnSubmit(u);
-                        });
-
-                        // The delete is committed before the reinsert. Between the two, the table
-                        // is empty and the rows exist only in _userCache.
-                        dbCon.SubmitChanges();
-
                     }
 
                     // Rows without a value date (Ticks 0, i.e. DateTime.MinValue) sort by booking
@@ -980,6 +970,12 @@ namespace Data
 
                     using (SqlDatabase dbCon = SqlDatabase.CreateContext())
                     {
+                        // Delete all Umsaetze. The delete and the reinsert go out in one
+                        // SubmitChanges, so a failure leaves the table as it was.
+                        dbCon.Umsaetze.ToList().ForEach(u => {
+                            dbCon.Umsaetze.DeleteOnSubmit(u);
+                        });
+
                         _userCache.ForEach(u =>
                         {
                             // ID 0 lets the insert assign a new identity, so the new IDs follow
@@ -1064,6 +1060,7 @@ namespace Data
                         AddItemToBlzListe(strArray);
                     }
                 }
+                fileStorage.Dispose();
             }
         }
 
@@ -1105,6 +1102,9 @@ namespace Data
 
             var benutzerListe = Instance.Benutzer.ToList();
             var eigenesBenutzerListe = benutzerListe.Where(u => u.KontoUpdDictionary.Keys.Contains(k.ID)).ToList();
+            // The account's UPD rows go as well, since Save never deletes them and the key would
+            // come back with the next load.
+            Instance.KontoUpdDictionaries.DeleteAllOnSubmit(Instance.KontoUpdDictionaries.Where(d => d.KontoId == k.ID).ToList());
             // A single owner loses the account. The user row goes too when this was its only
             // account; otherwise the key is removed and Save submits the change.
             if (eigenesBenutzerListe.Count == 1)
