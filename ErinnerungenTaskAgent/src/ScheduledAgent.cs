@@ -81,7 +81,7 @@ namespace ErinnerungenTaskAgent
 					}
 
 				}
-				catch (IsolatedStorageException ex)
+				catch (IsolatedStorageException)
 				{
 					dbException = true;					
 				}
@@ -123,10 +123,10 @@ namespace ErinnerungenTaskAgent
 							List<Sicherung> lizip = new List<Sicherung>();
 							foreach (string s in zipFiles)
 							{
-								Sicherung a = Sicherung.ParseSicherungFilename(s);
-								if (a.SicherungTyp == SicherungTyp.AutomatischeSicherung)
+								Sicherung sic = Sicherung.ParseSicherungFilename(s);
+								if (sic.SicherungTyp == SicherungTyp.AutomatischeSicherung)
 								{
-									lizip.Add(a);
+									lizip.Add(sic);
 								}
 							}
 							
@@ -154,29 +154,29 @@ namespace ErinnerungenTaskAgent
 
 					#region create new backup local
 
-					string zip3="banking_";
-					string zip5="auto_";
+					string appName = "banking_";
+					string backupType = "auto_";
 					DateTime d = DateTime.Now;
 					// Parts are not zero-padded, e.g. 2013-3-7_9-5-2, and this text is what
 					// Sicherung.ParseSicherungFilename reads back.
-					string zip6 = d.Year + "-" + d.Month + "-" + d.Day + "_" + d.Hour + "-" + d.Minute + "-" + d.Second;
-					string zip7 = "_x";
+					string timeStamp = d.Year + "-" + d.Month + "-" + d.Day + "_" + d.Hour + "-" + d.Minute + "-" + d.Second;
+					string partialSuffix = "_x";
 					// The "_x" suffix marks a backup still being written; it is renamed to the
 					// final name only after the zip is closed, so any leftover "*_x.zip" from an
 					// interrupted run is deleted at the start of the next backup.
-					string zipFileName = "wp_" + zip3 + zip5 + "local_" + zip6 + zip7 + ".zip";
-					string checkPunkt="wp_" + zip3 + zip5 + "local_" + zip6 + ".zip";
+					string zipFileName = "wp_" + appName + backupType + "local_" + timeStamp + partialSuffix + ".zip";
+					string finalZipFileName = "wp_" + appName + backupType + "local_" + timeStamp + ".zip";
 					FileStream fs = IsolatedStorageFile.GetUserStoreForApplication().CreateFile(zipFileName);
 
 					//create a zip file
-					ZipOutputStream s2 = new ZipOutputStream(fs);
-					s2.SetLevel(3); // 0 - store only to 9 - means best compression
+					ZipOutputStream zipStream = new ZipOutputStream(fs);
+					zipStream.SetLevel(3); // 0 - store only to 9 - means best compression
 
 					List<string> files = GetAppFiles();
 
 					foreach (string file in files)
 					{
-						IsolatedStorageFileStream f2 = new System.IO.IsolatedStorage.IsolatedStorageFileStream(file, System.IO.FileMode.Open, System.IO.FileAccess.Read, 
+						IsolatedStorageFileStream sourceStream = new System.IO.IsolatedStorage.IsolatedStorageFileStream(file, System.IO.FileMode.Open, System.IO.FileAccess.Read, 
 							System.IO.FileShare.Read, IsolatedStorageFile.GetUserStoreForApplication());
 
 						string entryPath = ZipEntry.CleanName(file);
@@ -184,21 +184,21 @@ namespace ErinnerungenTaskAgent
 						entry.DateTime = IsolatedStorageFile.GetUserStoreForApplication().GetLastWriteTime(file).DateTime;
 						// The entry size is set before PutNextEntry so the zip header can carry
 						// it.
-						entry.Size = f2.Length;
+						entry.Size = sourceStream.Length;
 
 						//Add the file to the zip
-						s2.PutNextEntry(entry);
+						zipStream.PutNextEntry(entry);
 
 						byte[] buffer = new byte[4096];
-						StreamUtils.Copy(f2, s2, buffer);
+						StreamUtils.Copy(sourceStream, zipStream, buffer);
 
-						s2.CloseEntry();
-						f2.Dispose();
+						zipStream.CloseEntry();
+						sourceStream.Dispose();
 					}
 
 					//close zipstream
-					s2.IsStreamOwner = true;// true by default
-					s2.Close();
+					zipStream.IsStreamOwner = true;// true by default
+					zipStream.Close();
 
 					//dispose stream
 					fs.Dispose();
@@ -218,10 +218,10 @@ namespace ErinnerungenTaskAgent
 					try
 					{
 						// A failed rename leaves the "_x" file, which the next backup run deletes.
-						IsolatedStorageFile.GetUserStoreForApplication().MoveFile(zipFileName, checkPunkt);
+						IsolatedStorageFile.GetUserStoreForApplication().MoveFile(zipFileName, finalZipFileName);
 
 					}
-					catch (Exception ex2)
+					catch (Exception)
 					{
 					}
 
@@ -278,8 +278,8 @@ namespace ErinnerungenTaskAgent
 
 		private void AnalyzeLine(string[] strArray)
 		{
-			string date = ((object)strArray[0]).ToString();
-			string title = ((object)strArray[1]).ToString();
+			string date = strArray[0];
+			string title = strArray[1];
 			// Each line must hold a date and a title separated by ';'; a missing field or an
 			// unparseable date throws and stops the agent.
 			DateTime reminderDate = DateTime.Parse(date);
@@ -303,12 +303,12 @@ namespace ErinnerungenTaskAgent
 				ShellTile tile = ShellTile.ActiveTiles.First();
 				if (tile != null)
 				{
-					StandardTileData StdTileData = new StandardTileData()
+					StandardTileData tileData = new StandardTileData()
 					{
 						Title = title,
 						BackgroundImage = new Uri("Resources\\Images\\tile_erinnerung.png", UriKind.Relative),
 					};
-					tile.Update(StdTileData);
+					tile.Update(tileData);
 				}
 			}
 			else
