@@ -10,12 +10,10 @@ using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using System.Data.Linq;
-using System.Collections.Generic;
 using System.Data.Linq.Mapping; 
 using System.Text;
 using Microsoft.Phone.Data.Linq;
 using Microsoft.Phone.Data;
-using System.Collections.ObjectModel;
 using System.Windows.Media.Imaging;
 using System.IO.IsolatedStorage;
 using System.IO;
@@ -111,8 +109,7 @@ namespace Data
             // The file is database.sdf in isolated storage, and the size limit is 64 MB.
             string connectionstring = String.Format("data source='isostore:/{0}.sdf';password='{1}';max database size='64'", "database", password);
 
-            SqlDatabase ret = new SqlDatabase(connectionstring);
-            return ret;
+            return new SqlDatabase(connectionstring);
         }
 
         /// <summary>
@@ -336,7 +333,7 @@ namespace Data
         /// </summary>
         public static string SaveImage(BitmapImage image)
         {
-            string Filenname = string.Empty;
+            string fileName = string.Empty;
             Settings settings = SqlDatabase.Instance.Settings.FirstOrDefault();
 
             if( settings != null)
@@ -347,23 +344,23 @@ namespace Data
                     // This salt must match the one in LoadImage.
                     string salt = "987654321";
                     // A counter of 7 gives "images/img7.jpg".
-                    Filenname = "images/img" + settings.ImageCounter.ToString() + ".jpg";
+                    fileName = "images/img" + settings.ImageCounter.ToString() + ".jpg";
                     if (!isolatedStorage.DirectoryExists("images"))
                     {
                         isolatedStorage.CreateDirectory("images");
                     }
 
                     // A leftover file with the same counter value is replaced.
-                    if (isolatedStorage.FileExists(Filenname))
+                    if (isolatedStorage.FileExists(fileName))
                     {
-                        isolatedStorage.DeleteFile(Filenname);
+                        isolatedStorage.DeleteFile(fileName);
                     }
 
                     byte[] binary = SqlDatabase.ConvertToBytes(image);
                     byte[] encrypted = SqlDatabase.encrypt(binary, password, salt);
                     using (IsolatedStorageFile storage = IsolatedStorageFile.GetUserStoreForApplication())
                     {
-                        IsolatedStorageFileStream fileStream = new IsolatedStorageFileStream(Filenname, FileMode.Create, FileAccess.Write, storage);
+                        IsolatedStorageFileStream fileStream = new IsolatedStorageFileStream(fileName, FileMode.Create, FileAccess.Write, storage);
                         Stream operationStream = new StreamWriter(fileStream).BaseStream;
                         operationStream.Write(encrypted, 0, encrypted.Length);
                         operationStream.Close();
@@ -376,7 +373,7 @@ namespace Data
                 settings.ImageCounter += 1;
                 SqlDatabase.Instance.SubmitChanges();
             }
-            return Filenname;
+            return fileName;
         }
 
          /// <summary>
@@ -386,7 +383,7 @@ namespace Data
          /// </summary>
          public static BitmapImage LoadImage(string filename)
         {
-            BitmapImage _bitmapImage = new BitmapImage();
+            BitmapImage bitmapImage = new BitmapImage();
 
             using (IsolatedStorageFile isolatedStorage = IsolatedStorageFile.GetUserStoreForApplication())
             using (IsolatedStorageFileStream fileStream = new IsolatedStorageFileStream(filename, FileMode.Open, FileAccess.Read, isolatedStorage))
@@ -407,14 +404,14 @@ namespace Data
 
                     MemoryStream stream = new MemoryStream(decrypted);
 
-                    _bitmapImage.SetSource(stream);
+                    bitmapImage.SetSource(stream);
                     stream.Close();
 
                     operationStream.Close();
                     fileStream.Close();
                 }
             }
-            return _bitmapImage;
+            return bitmapImage;
         }
 
          public static void DeleteImage(string filename)
@@ -592,20 +589,19 @@ namespace Data
                 if (benutzer.Zsv != null)
                 {
                     benutzer.ArrayZsv = String.Empty;
-                    foreach (string _zsvEalement in benutzer.Zsv)
+                    foreach (string _zsvElement in benutzer.Zsv)
                     {
                         // Each element is followed by ';', so {"A","B"} becomes "A;B;".
-                        benutzer.ArrayZsv += _zsvEalement + ";";
+                        benutzer.ArrayZsv += _zsvElement + ";";
                     }
                 }
 
                 Instance.SubmitChanges();
             }
-            catch (Exception x)
+            catch (Exception)
             {
                 // Errors are swallowed. Inserts queued before the failure stay pending on the
                 // shared Instance context and go out with the next SubmitChanges from any caller.
-                string msg = x.Message.ToString();
             }
         }
 
@@ -624,9 +620,8 @@ namespace Data
                 }
                 Instance.SubmitChanges();
             }
-            catch (Exception x)
+            catch (Exception)
             {
-                string msg = x.Message.ToString();
             }
         }
 
@@ -640,9 +635,8 @@ namespace Data
                 }
                 Instance.SubmitChanges();
             }
-            catch (Exception x)
+            catch (Exception)
             {
-                string msg = x.Message.ToString();
             }
         }
 
@@ -783,9 +777,8 @@ namespace Data
                 }
                 Instance.SubmitChanges();
             }
-            catch (Exception x)
+            catch (Exception)
             {
-                string msg = x.Message.ToString();
             }
         }
 
@@ -799,9 +792,8 @@ namespace Data
                 }
                 Instance.SubmitChanges();
             }
-            catch (Exception x)
+            catch (Exception)
             {
-                string msg = x.Message.ToString();
             }
         }
 
@@ -815,9 +807,8 @@ namespace Data
                 }
                 Instance.SubmitChanges();
             }
-            catch (Exception x)
+            catch (Exception)
             {
-                string msg = x.Message.ToString();
             }
         }
 
@@ -831,9 +822,8 @@ namespace Data
                 }
                 Instance.SubmitChanges();
             }
-            catch (Exception x)
+            catch (Exception)
             {
-                x.ToString();
             }
         }
         
@@ -847,9 +837,8 @@ namespace Data
                 }
                 Instance.SubmitChanges();
             }
-            catch (Exception x)
+            catch (Exception)
             {
-                string msg = x.Message.ToString();
             }
         }
         #endregion SaveKonto
@@ -866,9 +855,8 @@ namespace Data
                 }
                 Instance.SubmitChanges();
             }
-            catch (Exception x)
+            catch (Exception)
             {
-                string msg = x.Message.ToString();
             }
         }
         public static void Save(Branding branding)
@@ -881,9 +869,8 @@ namespace Data
                 }
                 Instance.SubmitChanges();
             }
-            catch (Exception x)
+            catch (Exception)
             {
-                string msg = x.Message.ToString();
             }
         }
 
@@ -897,9 +884,8 @@ namespace Data
                 }
                 Instance.SubmitChanges();
             }
-            catch (Exception x)
+            catch (Exception)
             {
-                string msg = x.Message.ToString();
             }
         }
 
@@ -913,9 +899,8 @@ namespace Data
                 }
                 Instance.SubmitChanges();
             }
-            catch (Exception x)
+            catch (Exception)
             {
-                string msg = x.Message.ToString();
             }
         }
 
@@ -929,9 +914,8 @@ namespace Data
                     Instance.Sendeprotokolle.InsertOnSubmit(sendeprotokoll);
                 }
             }
-            catch (Exception x)
+            catch (Exception)
             {
-                string msg = x.Message.ToString();
             }
         }
 
@@ -947,16 +931,16 @@ namespace Data
             {
                 if (aktDbUpdateStand < 2)
                 {
-                    List<Umsatz> _userCache;
+                    List<Umsatz> _umsatzCache;
                     // Uses its own short-lived contexts, not Instance.
                     using (SqlDatabase dbCon = SqlDatabase.CreateContext())
                     {
-                        _userCache = dbCon.Umsaetze.ToList();
+                        _umsatzCache = dbCon.Umsaetze.ToList();
                     }
 
                     // Rows without a value date (Ticks 0, i.e. DateTime.MinValue) sort by booking
                     // date. OrderBy is stable, so rows with equal dates keep their previous order.
-                    _userCache = _userCache.OrderBy(u =>
+                    _umsatzCache = _umsatzCache.OrderBy(u =>
                         {
                             if (u.WertstellungsDatum.Ticks == 0)
                             {
@@ -976,7 +960,7 @@ namespace Data
                             dbCon.Umsaetze.DeleteOnSubmit(u);
                         });
 
-                        _userCache.ForEach(u =>
+                        _umsatzCache.ForEach(u =>
                         {
                             // ID 0 lets the insert assign a new identity, so the new IDs follow
                             // the date order.
@@ -989,9 +973,8 @@ namespace Data
                     }                    
                 }
             }
-            catch (Exception x)
+            catch (Exception)
             {
-                string matt = x.Message;
             }
             return returnValue;
         }
@@ -1007,10 +990,10 @@ namespace Data
             var charArray = new char[] { '\"', '\\' };
             BlzBank blzBankEntry = new BlzBank();
 
-            var bankName = (strArray[1].ToString()).Trim(charArray);
-            var blz = (strArray[2].ToString()).Trim(charArray);
-            var bic = (strArray[3].ToString()).Trim(charArray);
-            var useInKea = (strArray[4].ToString()).Trim(charArray);
+            var bankName = strArray[1].Trim(charArray);
+            var blz = strArray[2].Trim(charArray);
+            var bic = strArray[3].Trim(charArray);
+            var useInKea = strArray[4].Trim(charArray);
             // Only the exact text "1" counts as true. A field "1" in quotes trims to 1 and gives
             // true.
             var useInKeaVal = useInKea == "1";
@@ -1045,17 +1028,17 @@ namespace Data
                 // The CSV is opened from isolated storage, not from the app package.
                 IsolatedStorageFileStream fileStream = fileStorage.OpenFile(fileName, FileMode.Open, FileAccess.Read);
 
-                using (var fs = new StreamReader(fileStream))
+                using (var reader = new StreamReader(fileStream))
                 {
                     // The first line is handled like every other one, so the file has no header
                     // row.
-                    string line = fs.ReadLine();
+                    string line = reader.ReadLine();
                     string[] strArray = line.Split(';');
                     AddItemToBlzListe(strArray);
 
-                    while (fs.Peek() > -1)
+                    while (reader.Peek() > -1)
                     {
-                        line = fs.ReadLine();
+                        line = reader.ReadLine();
                         strArray = line.Split(';');
                         AddItemToBlzListe(strArray);
                     }
@@ -1175,29 +1158,29 @@ namespace Data
             {
                 if (typ == NachrichtTyp.Nachricht)
                 {
-                    List<BusinessObjects.Nachricht> Tmp1 = Instance.Nachrichten.ToList();
-                    List<BusinessObjects.Nachricht> Tmp2 = new List<BusinessObjects.Nachricht>();
-                    foreach (BusinessObjects.Nachricht t1 in Tmp1)
+                    List<BusinessObjects.Nachricht> nachrichten = Instance.Nachrichten.ToList();
+                    List<BusinessObjects.Nachricht> result = new List<BusinessObjects.Nachricht>();
+                    foreach (BusinessObjects.Nachricht nachricht in nachrichten)
                     {
-                        if (t1.NachrichtTyp == NachrichtTyp.Nachricht)
+                        if (nachricht.NachrichtTyp == NachrichtTyp.Nachricht)
                         {
-                            Tmp2.Add(t1);
+                            result.Add(nachricht);
                         }
                     }
-                    return Tmp2;
+                    return result;
                 }
                 if (typ == NachrichtTyp.Gesendet)
                 {
-                    List<BusinessObjects.Nachricht> Tmp1 = Instance.Nachrichten.ToList();
-                    List<BusinessObjects.Nachricht> Tmp2 = new List<BusinessObjects.Nachricht>();
-                    foreach (BusinessObjects.Nachricht t1 in Tmp1)
+                    List<BusinessObjects.Nachricht> nachrichten = Instance.Nachrichten.ToList();
+                    List<BusinessObjects.Nachricht> result = new List<BusinessObjects.Nachricht>();
+                    foreach (BusinessObjects.Nachricht nachricht in nachrichten)
                     {
-                        if (t1.NachrichtTyp == NachrichtTyp.Gesendet)
+                        if (nachricht.NachrichtTyp == NachrichtTyp.Gesendet)
                         {
-                            Tmp2.Add(t1);
+                            result.Add(nachricht);
                         }
                     }
-                    return Tmp2;
+                    return result;
                 }
             }
             return new List<BusinessObjects.Nachricht>();
@@ -1307,9 +1290,9 @@ namespace Data
             };
 
             // Until this runs, GetAllAccounts keeps returning the previous cache.
-            _worker.RunWorkerCompleted += (s2, e2) =>
+            _worker.RunWorkerCompleted += (s, e) =>
             {
-                SqlDatabase.allAccounts = e2.Result as ObservableCollection<Konto> ?? new ObservableCollection<Konto>();
+                SqlDatabase.allAccounts = e.Result as ObservableCollection<Konto> ?? new ObservableCollection<Konto>();
             };
 
             _worker.RunWorkerAsync();
