@@ -751,9 +751,9 @@ namespace Data.BusinessObjects
                     // were never stored and are only dropped from the list.
                     if (u.ID > 0)
                     {
-                        var due = SqlDatabase.Instance.Umsaetze.Single(u1 => u1.ID == u.ID);
-                        if (due != null)
-                            SqlDatabase.Instance.Umsaetze.DeleteOnSubmit(due);
+                        var dbUmsatz = SqlDatabase.Instance.Umsaetze.Single(u1 => u1.ID == u.ID);
+                        if (dbUmsatz != null)
+                            SqlDatabase.Instance.Umsaetze.DeleteOnSubmit(dbUmsatz);
                     }
                 }
             }
@@ -801,9 +801,9 @@ namespace Data.BusinessObjects
                     this.KreditkarteUmsaetze.Remove(u);
                     if (u.ID > 0)
                     {
-                        var due = SqlDatabase.Instance.KreditkarteUmsaetze.Single(u1 => u1.ID == u.ID);
-                        if (due != null)
-                            SqlDatabase.Instance.KreditkarteUmsaetze.DeleteOnSubmit(due);
+                        var dbUmsatz = SqlDatabase.Instance.KreditkarteUmsaetze.Single(u1 => u1.ID == u.ID);
+                        if (dbUmsatz != null)
+                            SqlDatabase.Instance.KreditkarteUmsaetze.DeleteOnSubmit(dbUmsatz);
                     }
                 }
             }
@@ -847,13 +847,13 @@ namespace Data.BusinessObjects
                 this.Umsaetze.Remove(u);
                 if (u.ID > 0)
                 {
-                    var due = SqlDatabase.Instance.Umsaetze.Single(u1 => u1.ID == u.ID);
-                    if (due != null)
+                    var dbUmsatz = SqlDatabase.Instance.Umsaetze.Single(u1 => u1.ID == u.ID);
+                    if (dbUmsatz != null)
                     {
                         // Photos go with the transaction here; nothing is copied to
                         // CompareUmsaetze.
-                        due.DeletePhotosOnUmsatz();
-                        SqlDatabase.Instance.Umsaetze.DeleteOnSubmit(due);
+                        dbUmsatz.DeletePhotosOnUmsatz();
+                        SqlDatabase.Instance.Umsaetze.DeleteOnSubmit(dbUmsatz);
                     }
                 }
             }
@@ -895,11 +895,11 @@ namespace Data.BusinessObjects
                 this.KreditkarteUmsaetze.Remove(u);
                 if (u.ID > 0)
                 {
-                    var due = SqlDatabase.Instance.KreditkarteUmsaetze.Single(u1 => u1.ID == u.ID);
-                    if (due != null)
+                    var dbUmsatz = SqlDatabase.Instance.KreditkarteUmsaetze.Single(u1 => u1.ID == u.ID);
+                    if (dbUmsatz != null)
                     {
-                        due.DeletePhotosOnUmsatz();
-                        SqlDatabase.Instance.KreditkarteUmsaetze.DeleteOnSubmit(due);
+                        dbUmsatz.DeletePhotosOnUmsatz();
+                        SqlDatabase.Instance.KreditkarteUmsaetze.DeleteOnSubmit(dbUmsatz);
                     }
                 }
             }
@@ -980,7 +980,7 @@ namespace Data.BusinessObjects
                 {
                     if (i == this.ID)
                     {
-                        List<UpdRequestTyp> list = new List<UpdRequestTyp>();
+                        List<UpdRequestTyp> list;
                         this.ActiveUser.KontoUpdDictionary.TryGetValue(this.ID, out list);
                         if (list.IndexOf(gvtyp) != -1)
                         {
@@ -1005,7 +1005,7 @@ namespace Data.BusinessObjects
                 string left = KontoNr + Blz + Unterkontomerkmal + (int)KontoArt;
                 if (s == left)
                 {
-                    List<UpdRequestTyp> list = new List<UpdRequestTyp>();
+                    List<UpdRequestTyp> list;
                     b.TempKontoUpdDictionary.TryGetValue(s, out list);
                     if (list.IndexOf(gvtyp) != -1)
                     {
@@ -1042,14 +1042,7 @@ public void UmsaetzeSpeichern(IList<KreditkarteUmsatz> umsatzListe)
                         }
                     }
                 }
-                try
-                {
-                    db.SubmitChanges();
-                }
-                catch (Exception)
-                {
-                    throw;
-                }
+                db.SubmitChanges();
             }
         }
     }
