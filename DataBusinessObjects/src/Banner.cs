@@ -89,8 +89,7 @@ namespace Data.BusinessObjects
             {
                 // Only the first stored row is used; with several banner rows the result depends
                 // on the order the table returns them in.
-                Banner found = (from banner in SqlDatabase.Instance.Banner.Cast<Banner>()
-                                select banner).FirstOrDefault();
+                Banner found = SqlDatabase.Instance.Banner.FirstOrDefault();
 
                 if (found != null)
                     return found;

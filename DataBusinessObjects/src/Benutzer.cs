@@ -528,8 +528,7 @@ namespace Data.BusinessObjects
         public static Benutzer Find(String benutzerkennung, String blz)
         {
             var allUsers = SqlDatabase.Instance.Benutzer.ToList();
-            var user = allUsers.Where(e => e.BenutzerKennung == benutzerkennung && e.Bank != null && e.Bank.Blz == blz).FirstOrDefault();
-            return user;
+            return allUsers.Where(e => e.BenutzerKennung == benutzerkennung && e.Bank != null && e.Bank.Blz == blz).FirstOrDefault();
         }
 
         public override string ToString()

@@ -166,10 +166,7 @@ namespace Data.BusinessObjects
             // the first one is returned, and no order is specified.
             if (!SqlDatabase.Disposed)
             {
-                var tmp = from Branding branding in SqlDatabase.Instance.Branding
-                          select branding;
-
-                var first = tmp.FirstOrDefault();
+                var first = SqlDatabase.Instance.Branding.FirstOrDefault();
                 if (first != null)
                     return first;
             }
@@ -201,11 +198,9 @@ namespace Data.BusinessObjects
                 // The runtime allows viewing an sbyte[] as a byte[]. No copy is made, and every
                 // byte keeps its bit pattern.
                 byte[] bytes = (byte[])(Array)_logo; // (Wegen der signed bytes)
-                var temp = new MemoryStream(bytes, 0, bytes.Length); //create a new memory stream
-                temp.Write(bytes, 0, bytes.Length); //create the stream
-                temp.Position = 0; // SetSource reads from the current position
+                var stream = new MemoryStream(bytes, 0, bytes.Length); //create a new memory stream
                 System.Windows.Media.Imaging.BitmapImage bmp = new System.Windows.Media.Imaging.BitmapImage();
-                bmp.SetSource(temp);
+                bmp.SetSource(stream);
                 return bmp;
             }
             else
