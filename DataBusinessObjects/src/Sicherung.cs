@@ -66,20 +66,20 @@ namespace Data.BusinessObjects
             // Expects fields split by '_': index 2 is "auto" or "man", index 4 the date as
             // yyyy-MM-dd, index 5 the time as HH-mm-ss or HH-mm, with the extension when it is the
             // last field. Fewer fields throw IndexOutOfRangeException.
-            var filenamEntries = filename.Split('_');
+            var filenameEntries = filename.Split('_');
             Sicherung s = new Sicherung();
             s.SpeicherOrt = Speicherort.Lokal;
             s.Filename = filename;
 
             // Any other value leaves the default, AutomatischeSicherung.
-            if (filenamEntries[2] == "auto")
+            if (filenameEntries[2] == "auto")
                 s.SicherungTyp = SicherungTyp.AutomatischeSicherung;
-            else if (filenamEntries[2] == "man")
+            else if (filenameEntries[2] == "man")
                 s.SicherungTyp = SicherungTyp.ManuelleSicherung;
 
-            var date = filenamEntries[4].Split('-');
+            var date = filenameEntries[4].Split('-');
             //without the trailing .zip or .cmb
-            var time = System.IO.Path.GetFileNameWithoutExtension(filenamEntries[5]).Split('-');
+            var time = System.IO.Path.GetFileNameWithoutExtension(filenameEntries[5]).Split('-');
 
             // Example "2011-12-15" and "16-23" give date [2011,12,15] and time [16,23]; time[2]
             // exists only if the time field has three parts; otherwise the seconds are 0.

@@ -743,44 +743,44 @@ namespace Data.BusinessObjects
         /// <summary>
         /// Serialisierung des aktuellen Objektes
         /// </summary>
-        /// <param name="br">BinaryWriter, auf den der serialisierte Stream geschrieben wird.</param>
+        /// <param name="bw">BinaryWriter, auf den der serialisierte Stream geschrieben wird.</param>
         /// <param name="culture">Angabe der verwendeten Kultur</param>
-        public bool Serialize(System.IO.BinaryWriter br, System.Globalization.CultureInfo culture)
+        public bool Serialize(System.IO.BinaryWriter bw, System.Globalization.CultureInfo culture)
         {
             // The write order must match Deserialize exactly, because the stream carries no field
             // names or lengths beyond each string's own prefix.
             try
             {
                 // Properties speichern
-                br.Write(this.Abgerechnet);
-                br.Write(this.AequivBetrag);
+                bw.Write(this.Abgerechnet);
+                bw.Write(this.AequivBetrag);
                 // BinaryWriter.Write(string) throws on null, so an unset string field is written
                 // as an empty string and the record stays whole.
-                br.Write(this.BankReferenz ?? string.Empty);
-                br.Write(this.Betrag);
-                br.Write(this.Blz ?? string.Empty);
+                bw.Write(this.BankReferenz ?? string.Empty);
+                bw.Write(this.Betrag);
+                bw.Write(this.Blz ?? string.Empty);
                 // Dates are written as culture-formatted text, so the reader must pass the same
                 // culture or DateTime.Parse may fail or swap day and month.
-                br.Write(this.BuchungsDatum.ToString(culture));
-                br.Write(this.BuchungsSchluessel ?? string.Empty);
-                br.Write(this.BuchungsText ?? string.Empty);
-                br.Write(this.ID);
-                br.Write(this.Kontonummer ?? string.Empty);
-                br.Write(this.KundenReferenz ?? string.Empty);
-                br.Write(this.Name ?? string.Empty);
-                br.Write(this.OriginalBetrag);
-                br.Write(this.Primanota ?? string.Empty);
-                br.Write(this.SollKennung);
-                br.Write(this.Storno);
-                br.Write((int)this.TurnoverType);
-                br.Write(this.Verwendungszweck ?? string.Empty);
-                br.Write(this.Vorgemerkt);
-                br.Write(this.WaehrungBetrag ?? string.Empty);
-                br.Write(this.WaehrungOriginalbetrag ?? string.Empty);
-                br.Write(this.WertstellungsDatum.ToString(culture));
+                bw.Write(this.BuchungsDatum.ToString(culture));
+                bw.Write(this.BuchungsSchluessel ?? string.Empty);
+                bw.Write(this.BuchungsText ?? string.Empty);
+                bw.Write(this.ID);
+                bw.Write(this.Kontonummer ?? string.Empty);
+                bw.Write(this.KundenReferenz ?? string.Empty);
+                bw.Write(this.Name ?? string.Empty);
+                bw.Write(this.OriginalBetrag);
+                bw.Write(this.Primanota ?? string.Empty);
+                bw.Write(this.SollKennung);
+                bw.Write(this.Storno);
+                bw.Write((int)this.TurnoverType);
+                bw.Write(this.Verwendungszweck ?? string.Empty);
+                bw.Write(this.Vorgemerkt);
+                bw.Write(this.WaehrungBetrag ?? string.Empty);
+                bw.Write(this.WaehrungOriginalbetrag ?? string.Empty);
+                bw.Write(this.WertstellungsDatum.ToString(culture));
                 // NeuerUmsatz is always written, but it is read back only for version 2 and later,
                 // so older streams end one field earlier.
-                br.Write(this.NeuerUmsatz);
+                bw.Write(this.NeuerUmsatz);
                 return true;
             }
             catch
@@ -839,8 +839,8 @@ namespace Data.BusinessObjects
             sbFilter.Append(Kontonummer);
             sbFilter.Append(sep);
             // auch bei deserialisierung sicherstellen, dass deutsches zahlenformat für die suche genutzt wird
-            CultureInfo cic = new CultureInfo("de-DE");
-            sbFilter.Append(Betrag.ToString("0.00", cic));
+            CultureInfo germanCulture = new CultureInfo("de-DE");
+            sbFilter.Append(Betrag.ToString("0.00", germanCulture));
             sbFilter.Append(sep);
             sbFilter.Append(Name);
             sbFilter.Append(sep);
