@@ -63,11 +63,11 @@ namespace Data.BusinessObjects
         /// Null arguments become empty strings, so no property ever returns null after
         /// construction.
         /// </summary>
-        public Wechselkurs(string w1, string w2, string k)
+        public Wechselkurs(string waehrung1, string waehrung2, string kurs)
         {
-            _waehrung1 = w1 ?? string.Empty;
-            _waehrung2 = w2 ?? string.Empty;
-            _kurs = k ?? string.Empty;
+            _waehrung1 = waehrung1 ?? string.Empty;
+            _waehrung2 = waehrung2 ?? string.Empty;
+            _kurs = kurs ?? string.Empty;
         }
         #endregion
     }
